@@ -774,6 +774,7 @@ public class GM : MonoBehaviour
                             }
                             // Hard cap on live paths. Paths are removed spread through the list
                             // (index steps of 3, wrapped by the current count) until 10922 remain.
+                            iArraySize = PathList.Count;
                             if (iArraySize > 10922)
                             {
                                 int iIndex = 0;                                
@@ -865,11 +866,11 @@ public class GM : MonoBehaviour
                 {
                     byReserveComboMovement[j] = byRoofQuantity + 1;
                     // Lower tiers must need strictly fewer moves than higher ones to be worth
-                    // listing. Each lower tier k is pulled down to the new limit minus (k - j).
-                    // Example: tier 0 set to 12 makes tiers 1 and 2 at most 11 and 10.
+                    // listing. Each lower tier k above the new limit minus (k - j) is pulled down
+                    // to it. Example: tier 0 set to 12 makes tiers 1 and 2 at most 11 and 10.
                     for (int k = j + 1; k < iReserveComboQuantity; k++)
                     {
-                        if (byReserveComboMovement[j] <= byReserveComboMovement[k])
+                        if (byReserveComboMovement[j] - k + j < byReserveComboMovement[k])
                         {
                             byReserveComboMovement[k] = byReserveComboMovement[j] - k + j;
                         }
