@@ -121,7 +121,7 @@ public class GM : MonoBehaviour
                 CheckPoint = TotalCombo.Count;
                 // Horizontal runs. A run of 3 or more must start by column 3, so j only goes up to
                 // 3.
-                for (byte i = 0; i < 5; i++)
+                for (byte i = 0; i < DROPSROW; i++)
                 {
                     for (int j = 0; j < 4; j++)
                     {
@@ -132,7 +132,7 @@ public class GM : MonoBehaviour
                         byte byEqualDropCount = 1;
                         // Stops at the first different colour or at column 5. Example: at j = 2
                         // the run can reach columns 3, 4 and 5.
-                        for (byte k = 1; k < 6 - j; k++)
+                        for (byte k = 1; k < DROPSCOLUMN - j; k++)
                         {
                             if (DropBoardClone[i, j + k] == DropBoardClone[i, j])
                             {
@@ -207,7 +207,7 @@ public class GM : MonoBehaviour
                 // Vertical runs are only joined to groups that were created by vertical runs in
                 // this pass. Overlaps with horizontal groups are merged below.
                 int ComboStartIndexCache = ComboList.Count;
-                for (byte j = 0; j < 6; j++)
+                for (byte j = 0; j < DROPSCOLUMN; j++)
                 {
                     // With 5 rows a vertical run of 3 must start in row 0, 1 or 2.
                     for (byte i = 0; i < 3; i++)
@@ -217,7 +217,7 @@ public class GM : MonoBehaviour
                             continue;
                         }
                         byte byEqualDropCount = 1;
-                        for (byte k = 1; k < 5 - i; k++)
+                        for (byte k = 1; k < DROPSROW - i; k++)
                         {
                             if (DropBoardClone[i + k, j] == DropBoardClone[i, j])
                             {
@@ -397,7 +397,7 @@ public class GM : MonoBehaviour
             // 1.
             for (byte i = 4; i > 0; i--)
             {
-                for (byte j = 0; j < 6; j++)
+                for (byte j = 0; j < DROPSCOLUMN; j++)
                 {
                     if (DropBoard[i, j] == 0)
                     {
@@ -549,7 +549,7 @@ public class GM : MonoBehaviour
     /// </summary>
     private void OnActivate()
     {
-        for (byte i = 0; i < 8; i++)
+        for (byte i = 0; i < COLORQUANTITY; i++)
         {
             if (DropChoice[i].isChecked)
             {
@@ -565,7 +565,7 @@ public class GM : MonoBehaviour
     /// </summary>
     private void FillAllDrop()
     {
-        for (byte i = 0; i < 8; i++)
+        for (byte i = 0; i < COLORQUANTITY; i++)
         {
             if (DropChoice[i].isChecked)
             {
@@ -1079,7 +1079,7 @@ public class GM : MonoBehaviour
         int iSearchedCount = SearchedPathList.Count;
         if (iSearchedCount == 0)
         {
-            for (byte i = 0; i < 8; i++)
+            for (byte i = 0; i < COLORQUANTITY; i++)
             {
                 if (DropChoice[i].isChecked)
                 {
@@ -1114,7 +1114,7 @@ public class GM : MonoBehaviour
         int iSearchedCount = SearchedPathList.Count;
         if (iSearchedCount == 0)
         {
-            for (byte i = 0; i < 8; i++)
+            for (byte i = 0; i < COLORQUANTITY; i++)
             {
                 if (DropChoice[i].isChecked)
                 {
@@ -1152,7 +1152,7 @@ public class GM : MonoBehaviour
     }
     private void LabelClear()
     {
-        for (byte i = 0; i < 8; i++)
+        for (byte i = 0; i < COLORQUANTITY; i++)
         {
             DropChoice[i].GetComponentInChildren<UILabel>().text = string.Empty;
         }
