@@ -289,13 +289,13 @@ public class GM : MonoBehaviour
                         }
                     }
                 }
-                int iCheckInteger;
+                int iOverlapIndex;
                 // Merges any two groups that share a cell, such as an L or T shape made of one
                 // horizontal and one vertical run. The later group is folded into the earlier one
                 // and removed, and the scan restarts until no two groups overlap.
                 do
                 {
-                    iCheckInteger = 0;
+                    iOverlapIndex = 0;
                     int ComboCount;
                     ComboCount = ComboList.Count;
                     for (byte i = 0; i < ComboCount - 1; i++)
@@ -315,19 +315,19 @@ public class GM : MonoBehaviour
                                             // j is always greater than i, which is at least 0, so
                                             // it is never 0. That lets 0 act as the "no overlap
                                             // found" value.
-                                            iCheckInteger = j;
+                                            iOverlapIndex = j;
                                             break;
                                         }
                                     }
                                 }
-                                if (iCheckInteger != 0)
+                                if (iOverlapIndex != 0)
                                 {
                                     break;
                                 }
                             }
-                            if (iCheckInteger != 0)
+                            if (iOverlapIndex != 0)
                             {
-                                bool bCheckBoolean = false;
+                                bool bAlreadyHeld = false;
                                 ComboDropCount = ComboList[j].Drops.Count;
                                 // Copies only the cells of group j that group i does not already
                                 // hold, so the shared cell is not counted twice in the group size.
@@ -339,14 +339,14 @@ public class GM : MonoBehaviour
                                         {
                                             if (ComboList[i].Drops[l].y == ComboList[j].Drops[k].y)
                                             {
-                                                bCheckBoolean = true;
+                                                bAlreadyHeld = true;
                                                 break;
                                             }
                                         }
                                     }
-                                    if (bCheckBoolean)
+                                    if (bAlreadyHeld)
                                     {
-                                        bCheckBoolean = false;
+                                        bAlreadyHeld = false;
                                     }
                                     else
                                     {
@@ -356,13 +356,13 @@ public class GM : MonoBehaviour
                                 break;
                             }
                         }
-                        if (iCheckInteger != 0)
+                        if (iOverlapIndex != 0)
                         {
-                            ComboList.RemoveAt(iCheckInteger);
+                            ComboList.RemoveAt(iOverlapIndex);
                             break;
                         }
                     }
-                } while (iCheckInteger != 0);
+                } while (iOverlapIndex != 0);
                 // Clears the groups and applies gravity before they are summarised. The next pass
                 // then sees the cascaded board.
                 DropsClear(DropBoardClone);
@@ -742,19 +742,19 @@ public class GM : MonoBehaviour
                                 iCutlineCombo = iMaxCombo - 2;
                                 if (iCutlineCombo > 1)
                                 {
-                                    int iDeleteCount;
-                                    iDeleteCount = iArraySize;
+                                    int iSurviveCount;
+                                    iSurviveCount = iArraySize;
                                     for (byte j = 0; j < iCutlineCombo; j++)
                                     {
-                                        iDeleteCount -= iComboCount[j];
+                                        iSurviveCount -= iComboCount[j];
                                     }
-                                    while (iDeleteCount > PerformanceVariable / 3)
+                                    while (iSurviveCount > PerformanceVariable / 3)
                                     {
                                         if (iMaxCombo == iCutlineCombo)
                                         {
                                             break;
                                         }
-                                        iDeleteCount -= iComboCount[iCutlineCombo];
+                                        iSurviveCount -= iComboCount[iCutlineCombo];
                                         iCutlineCombo++;
                                     }
                                 }
@@ -851,7 +851,7 @@ public class GM : MonoBehaviour
     /// branch meets a tier within that tier's limit, the limits are tightened and a copy is saved
     /// as a hit.
     /// </summary>
-    private void CreateNextDrop(DROP NextDrop, int iPathListIndex, int PreviousIndex, int iReserveComboQuantity, byte byRoofQuantity, int[] byReserveComboMovement)
+    private void CreateNextDrop(DROP NextDrop, int iPathListIndex, int PreviousIndex, int iReserveComboQuantity, byte byLoopCount, int[] byReserveComboMovement)
     {        
         if (PathList[iPathListIndex].Path[PreviousIndex].x != NextDrop.x || PathList[iPathListIndex].Path[PreviousIndex].y != NextDrop.y)
         {
@@ -860,11 +860,11 @@ public class GM : MonoBehaviour
             for (byte j = 0; j < iReserveComboQuantity; j++)
             {
                 // Tiers are checked best first, and only the first tier met is updated.
-                // byRoofQuantity is the loop count before this step, so the path now has
-                // byRoofQuantity + 1 moves.
-                if (MaxCombo - j <= PathList[PathList.Count - 1].TotalCombo.Count && byReserveComboMovement[j] > byRoofQuantity)
+                // byLoopCount counts the loops before this step, so the path now has
+                // byLoopCount + 1 moves.
+                if (MaxCombo - j <= PathList[PathList.Count - 1].TotalCombo.Count && byReserveComboMovement[j] > byLoopCount)
                 {
-                    byReserveComboMovement[j] = byRoofQuantity + 1;
+                    byReserveComboMovement[j] = byLoopCount + 1;
                     // Lower tiers must need strictly fewer moves than higher ones to be worth
                     // listing. Each lower tier k above the new limit minus (k - j) is pulled down
                     // to it. Example: tier 0 set to 12 makes tiers 1 and 2 at most 11 and 10.
@@ -900,30 +900,30 @@ public class GM : MonoBehaviour
             temp.text = temp.text + SearchedPathList[PathListIndex].TotalCombo[i].byComboQuantity + "\n";
         }
         GameObject.Find("StatusLabel").GetComponent<UILabel>().text = SearchedPathList[PathListIndex].TotalCombo.Count + " Combo - (" + (PathListIndex + 1) + " / " + SearchedPathList.Count + ")";
-        int iHere = SearchedPathList[PathListIndex].Path.Count;
+        int iPathLength = SearchedPathList[PathListIndex].Path.Count;
         PathLine = GetComponent<LineRenderer>();
         PathLine.enabled = true;
         ChangeMarker(true);
         StartPoint.transform.localPosition = Drop[SearchedPathList[PathListIndex].Path[0].x, SearchedPathList[PathListIndex].Path[0].y].transform.localPosition;
-        EndPoint.transform.localPosition = Drop[SearchedPathList[PathListIndex].Path[iHere - 1].x, SearchedPathList[PathListIndex].Path[iHere - 1].y].transform.localPosition;
+        EndPoint.transform.localPosition = Drop[SearchedPathList[PathListIndex].Path[iPathLength - 1].x, SearchedPathList[PathListIndex].Path[iPathLength - 1].y].transform.localPosition;
         Color StartColor = ChooseColor(DropColor[SearchedPathList[PathListIndex].Path[0].x, SearchedPathList[PathListIndex].Path[0].y]);
         Color EndColor = new Color();
         // When start and end colours match, the end colour is made lighter so the two ends can be
         // told apart.
         if (DropColor[SearchedPathList[PathListIndex].Path[0].x, SearchedPathList[PathListIndex].Path[0].y]
-            == DropColor[SearchedPathList[PathListIndex].Path[iHere - 1].x, SearchedPathList[PathListIndex].Path[iHere - 1].y])
+            == DropColor[SearchedPathList[PathListIndex].Path[iPathLength - 1].x, SearchedPathList[PathListIndex].Path[iPathLength - 1].y])
         { EndColor = StartColor + new Color(0.2f, 0.2f, 0, 2); }
         else
-        { EndColor = ChooseColor(DropColor[SearchedPathList[PathListIndex].Path[iHere - 1].x, SearchedPathList[PathListIndex].Path[iHere - 1].y]); }
+        { EndColor = ChooseColor(DropColor[SearchedPathList[PathListIndex].Path[iPathLength - 1].x, SearchedPathList[PathListIndex].Path[iPathLength - 1].y]); }
         PathLine.SetColors(StartColor, EndColor);
         PathLine.SetWidth(0.1f, 0.01f);
 
         // 11 vertices per cell is the most the loop can use (every inner cell a corner). The count
         // is trimmed to the real number at the end.
-        PathLine.SetVertexCount(iHere * 11);
+        PathLine.SetVertexCount(iPathLength * 11);
         PathLine.SetPosition(0, Drop[SearchedPathList[PathListIndex].Path[0].x, SearchedPathList[PathListIndex].Path[0].y].transform.position + new Vector3(0, 0, 0.3f));
         int iIndex = 1;
-        for (int i = 1; i < iHere - 1; i++)
+        for (int i = 1; i < iPathLength - 1; i++)
         {
             // Previous and next cells differ in both row and column only when the path turns at
             // cell i. A turn is drawn as an 11-point arc between the midpoints of the two edges.
@@ -961,7 +961,7 @@ public class GM : MonoBehaviour
             }
         }
         // Subtracting (0, 0, -0.3) adds 0.3, the same z offset as the other straight vertices.
-        PathLine.SetPosition(iIndex, Drop[SearchedPathList[PathListIndex].Path[iHere - 1].x, SearchedPathList[PathListIndex].Path[iHere - 1].y].transform.position - new Vector3(0, 0, -0.3f));
+        PathLine.SetPosition(iIndex, Drop[SearchedPathList[PathListIndex].Path[iPathLength - 1].x, SearchedPathList[PathListIndex].Path[iPathLength - 1].y].transform.position - new Vector3(0, 0, -0.3f));
         PathLine.SetVertexCount(iIndex + 1);
     }
 
@@ -1162,24 +1162,24 @@ public class GM : MonoBehaviour
     {
         string Temp;
         Temp = GameObject.Find("InputBox").GetComponentInChildren<UILabel>().text;
-        byte tempA;
+        byte byInputMovement;
         // Convert.ToByte throws for text that is not a whole number from 0 to 255.
-        tempA = Convert.ToByte(Temp);
+        byInputMovement = Convert.ToByte(Temp);
         // The move limit in use is clamped to 5..50.
-        if (tempA < 5)
+        if (byInputMovement < 5)
         {
             MaxMovementQuantity = 5;
         }
-        else if (tempA > 50)
+        else if (byInputMovement > 50)
         {
             MaxMovementQuantity = 50;
         }
         else
         {
-            MaxMovementQuantity = tempA;
+            MaxMovementQuantity = byInputMovement;
         }
         // Stores the value as entered, not the clamped one. Awake applies its own range check on
         // the next run.
-        PlayerPrefs.SetInt("MaxMovement", tempA);
+        PlayerPrefs.SetInt("MaxMovement", byInputMovement);
     }
 }
